@@ -394,8 +394,8 @@ namespace UpdateDBClientManager
 									_dsRow["Marca"].ToString(),
 									_dsRow["Modello"].ToString(),
 									_dsRow["Motorizzazione"].ToString(),
-									_dsRow["Silhouette"].ToString(),
 									_dsRow["CodiceMotore"].ToString(),
+									_dsRow["Silhouette"].ToString(),
 									_dsRow["Periodo"].ToString()).ExecuteReader();
 							// If several variants match, each one overwrites the previous, so the
 							// last row read wins.
