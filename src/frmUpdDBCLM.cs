@@ -123,6 +123,8 @@ namespace UpdateDBClientManager
 				_providerNew += AppPathSecure;
 				OleDbConnection connMAIN = new OleDbConnection(_ConnectionString);
 				OleDbConnection connNew = new OleDbConnection(_providerNew);
+				OleDbConnection connUpd = null;
+				OleDbConnection connProva = null;
 				try
 				{
 					
@@ -564,7 +566,7 @@ namespace UpdateDBClientManager
 					_Build = "12.00";
 					// A separate connection to the same main file is used for the Fase 12 steps,
 					// while connMAIN stays open.
-					OleDbConnection connUpd = new OleDbConnection(_ConnectionString);
+					connUpd = new OleDbConnection(_ConnectionString);
 					connUpd.Open();
 					OleDbCommand cmdUpd = new OleDbCommand();
 					cmdUpd.Connection = connUpd;
@@ -702,7 +704,7 @@ namespace UpdateDBClientManager
 
 					// OBD Matrix test type (111)
 					_Build = "12.11";
-					OleDbConnection connProva = new OleDbConnection(_ConnectionString);
+					connProva = new OleDbConnection(_ConnectionString);
 					OleDbCommand cmdProva = new OleDbCommand();
 					connProva.Open();
 					cmdProva.Connection = connProva;
@@ -782,12 +784,16 @@ namespace UpdateDBClientManager
 				}
 				finally
 				{
-					// Only the two connections opened at the start are closed here. The ones
-					// opened from Fase 12 onward are closed inline.
+					// The Fase 12 connections are closed inline, and here too when a step fails
+					// while one is open.
 					if (connMAIN.State == ConnectionState.Open)
 						connMAIN.Close();
 					if (connNew.State == ConnectionState.Open)
 						connNew.Close();
+					if (connUpd != null && connUpd.State == ConnectionState.Open)
+						connUpd.Close();
+					if (connProva != null && connProva.State == ConnectionState.Open)
+						connProva.Close();
 			
 				}
 
