@@ -20,7 +20,7 @@ namespace UpdateDBClientManager
 		/// <summary>
 		/// Appended to both connection strings to complete the database password key.
 		/// </summary>
-		private const string AppPathSecure = " Password=YOUR_DB_PASSWORD;Persist Security Info=False;";
+		private const string DatabasePasswordSuffix = " Password=YOUR_DB_PASSWORD;Persist Security Info=False;";
 		private System.ComponentModel.Container components = null;
 		public frmUpdDBCLM()
 		{
@@ -116,11 +116,11 @@ namespace UpdateDBClientManager
 				_ConnectionString += ";Provider=Microsoft.Jet.OLEDB.4.0;Jet OLEDB:Database";
 				String _providerNew = "Data Source=" + Path.Combine(_CMPath, "basedati_aggiornamenti.mdb");
 				_providerNew += ";Provider=Microsoft.Jet.OLEDB.4.0;Jet OLEDB:Database";
-				// AppPathSecure begins with " Password=". It completes the trailing "Jet
+				// DatabasePasswordSuffix begins with " Password=". It completes the trailing "Jet
 				// OLEDB:Database" key into "Jet OLEDB:Database Password=..." for both files, so it
 				// must stay the last piece appended.
-				_ConnectionString += AppPathSecure;
-				_providerNew += AppPathSecure;
+				_ConnectionString += DatabasePasswordSuffix;
+				_providerNew += DatabasePasswordSuffix;
 				OleDbConnection connMAIN = new OleDbConnection(_ConnectionString);
 				OleDbConnection connNew = new OleDbConnection(_providerNew);
 				OleDbConnection connUpd = null;
