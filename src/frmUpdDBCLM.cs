@@ -114,15 +114,15 @@ namespace UpdateDBClientManager
 
 				string _ConnectionString = "Data Source=" + Path.Combine(_CMPath, "basedati.mdb");
 				_ConnectionString += ";Provider=Microsoft.Jet.OLEDB.4.0;Jet OLEDB:Database";
-				String _providerNew = "Data Source=" + Path.Combine(_CMPath, "basedati_aggiornamenti.mdb");
-				_providerNew += ";Provider=Microsoft.Jet.OLEDB.4.0;Jet OLEDB:Database";
+				String _ConnectionStringNew = "Data Source=" + Path.Combine(_CMPath, "basedati_aggiornamenti.mdb");
+				_ConnectionStringNew += ";Provider=Microsoft.Jet.OLEDB.4.0;Jet OLEDB:Database";
 				// DatabasePasswordSuffix begins with " Password=". It completes the trailing "Jet
 				// OLEDB:Database" key into "Jet OLEDB:Database Password=..." for both files, so it
 				// must stay the last piece appended.
 				_ConnectionString += DatabasePasswordSuffix;
-				_providerNew += DatabasePasswordSuffix;
+				_ConnectionStringNew += DatabasePasswordSuffix;
 				OleDbConnection connMAIN = new OleDbConnection(_ConnectionString);
-				OleDbConnection connNew = new OleDbConnection(_providerNew);
+				OleDbConnection connNew = new OleDbConnection(_ConnectionStringNew);
 				OleDbConnection connUpd = null;
 				OleDbConnection connProva = null;
 				try
