@@ -50,7 +50,7 @@ namespace UpdateDBClientManager.Tests
 	public class ErrorTests
 	{
 		[Fact]
-		public void J0_NoArgumentTouchesNothing()
+		public void NoArgumentTouchesNothing()
 		{
 			Installation _inst = new Installation();
 			byte[] _before = File.ReadAllBytes(_inst.Main);
@@ -60,7 +60,7 @@ namespace UpdateDBClientManager.Tests
 		}
 
 		[Fact]
-		public void J0_MissingDatabaseMakesNoBackup()
+		public void MissingDatabaseMakesNoBackup()
 		{
 			Installation _inst = new Installation(false);
 			_inst.RunToBox(_inst.Root);
@@ -69,7 +69,7 @@ namespace UpdateDBClientManager.Tests
 		}
 
 		[Fact]
-		public void J15_FailingPhaseKeepsEarlierChangesAndStops()
+		public void FailingPhaseKeepsEarlierChangesAndStops()
 		{
 			Installation _inst = new Installation();
 			_inst.Query(_inst.Update, "DROP TABLE tblTipoUnitaMisura");
